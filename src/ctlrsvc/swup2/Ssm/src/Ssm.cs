@@ -46,7 +46,7 @@ namespace Ixvera.Ctlrsvc.Swup
         {
             Dus.Trace2("Connect Ssm");
 
-            /* Built the connect sequence */
+            /* Build the connect sequence */
             mSsmServer = SsmManagerConnector.Connect();
             mSsmServerSession = mSsmServer.RegisterClient("Swup2");
             mShutdownServer = mSsmServerSession.RegisterPrepareShutdown(this);
